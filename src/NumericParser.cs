@@ -47,8 +47,8 @@ namespace Oblador.MViewer
                     if (subString.Contains("-"))
                     {
                         // Empty pieces are removed, so "-5" gives one element and range[1] throws
-                        // IndexOutOfRangeException, which the FormatException handler does not
-                        // catch; extra pieces after the second, as in "1-2-3", are ignored.
+                        // IndexOutOfRangeException, reported below as a FormatException; extra
+                        // pieces after the second, as in "1-2-3", are ignored.
                         string[] range = subString.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
 
                         int start = int.Parse(range[0].Trim());
@@ -63,12 +63,12 @@ namespace Oblador.MViewer
                     else
                     {
                         // A single value goes through byte.Parse, so it must be 0..255, while
-                        // range ends may be any int; "300" raises OverflowException, not
-                        // FormatException.
+                        // range ends may be any int; "300" raises OverflowException, reported
+                        // below as a FormatException.
                         result.Add(byte.Parse(subString.Trim()));
                     }
                 }
-                catch (FormatException)
+                catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException || ex is OverflowException)
                 {
                     throw new FormatException(LangVisualizer.messageInadmissibleExpression + " '" + subString + "'");
                 }

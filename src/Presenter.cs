@@ -66,10 +66,9 @@ namespace Oblador.MViewer
 
       Rectangle rect = Screen.PrimaryScreen.WorkingArea;
       Size size = new Size(rect.Width / x, rect.Height / y);
-      // The width is checked against MaximumSize, not MinimumSize, so this branch fires whenever a
-      // tile is narrower than the form's maximum width.
+      // A tile smaller than the form's minimum size in either direction cannot be arranged.
       if (size.Height < forms[0].MinimumSize.Height ||
-          size.Width < forms[0].MaximumSize.Width)
+          size.Width < forms[0].MinimumSize.Width)
       {
         MessageBox.Show(view, LangVisualizer.ManyWindows);
         foreach (VisualForm f in forms)

@@ -81,17 +81,17 @@ namespace Oblador.MViewer
         /// <param name="e">Парамерты события.</param>
         private void btnWrite_Click(object sender, EventArgs e)
         {
-            //ввод
-            Sensor.RangeTDown = (uint)Convert.ToUInt16(tbRangeTDown.Text);
-            // Both conversions accept only 0..65535. Empty, negative or non-numeric text throws
-            // here, before the try block. If this second line throws, Sensor keeps the new lower
-            // limit with the old upper one.
-            Sensor.RangeTUp = (uint)Convert.ToUInt16(tbRangeTUp.Text);
-
-            //запись
             Cursor = Cursors.WaitCursor;
             try
             {
+                //ввод
+                Sensor.RangeTDown = (uint)Convert.ToUInt16(tbRangeTDown.Text);
+                // Both conversions accept only 0..65535. Empty, negative or non-numeric text throws
+                // into the handlers below. If this second line throws, Sensor keeps the new lower
+                // limit with the old upper one.
+                Sensor.RangeTUp = (uint)Convert.ToUInt16(tbRangeTUp.Text);
+
+                //запись
                 // This uses the same list as Read, so exactly the two fields set above are written
                 // and checked.
                 reader.WriteAndCheck(Sensor, readparams);

@@ -49,7 +49,7 @@ namespace Oblador.MViewer
         /// <param name="points"> Набор точек</param>
         /// <param name="maxX">верхняя граница, максимальное значение по Х</param>
         /// <param name="minX">нижняя граница, минимальное значение по Х</param>
-        public static Range GetRange(IPointList points, double maxX, double minX)
+        public static Range GetRange(this IPointList points, double maxX, double minX)
         {
             double max = double.MinValue;
             double min = double.MaxValue;

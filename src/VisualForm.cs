@@ -596,7 +596,7 @@ namespace Oblador.MViewer
                     }
                     else
                     {
-                        if (xnode.Attributes.GetNamedItem("name").Value.Equals("minRange"))
+                        if (xnode.Attributes.GetNamedItem("name").Value.Equals("minRangeP"))
                         {
                             minRange = Convert.ToDouble(xnode.Attributes.GetNamedItem("value").Value);
                         }
@@ -999,7 +999,7 @@ namespace Oblador.MViewer
 
         private void tsmiExport_Click(object sender, EventArgs e)
         {
-            ExportForm frm = new ExportForm(dt1, TMode, ValuePFormatString, ValuePFormatString);
+            ExportForm frm = new ExportForm(dt1, TMode, ValuePFormatString, "{0:F1} °C");
 
             frm.ShowDialog();
         }
