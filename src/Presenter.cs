@@ -254,7 +254,8 @@ namespace Oblador.MViewer
     void SetZero(VisualForm form)
     {
       Sensor sens = GetSensor(form);
-      PressureRequest request = new PressureRequest((int)sens.OutputUnit);
+      // The dialog offers absolute units only, so a sensor that outputs % gets its range unit.
+      PressureRequest request = new PressureRequest((int)(sens.OutputUnit == PressureUnit.pcnt ? sens.Range.Unit : sens.OutputUnit));
 
       request.Sensor = sens;
       request.SetZeroShiftAction = pressure =>

@@ -28,8 +28,9 @@ namespace Oblador.MViewer
             cbUnit.Items.Add("Psi");
             cbUnit.Items.Add(LangVisualizer.puKgf_cm2);
             cbUnit.Items.Add(LangVisualizer.pumMmHg);
-            // OutputUnit is used as a PressureUnit index, so it must lie in 0..6, and the item
-            // order above must follow the enum.
+            // OutputUnit is used as a PressureUnit index, so it must lie in 0..6 (Presenter hands
+            // the range unit for a sensor that outputs %), and the item order above must follow
+            // the enum.
             cbUnit.SelectedIndex = OutputUnit;
             
             

@@ -742,12 +742,16 @@ namespace Oblador.MViewer
         #region Correctors
         public void CorrectY(double factor)
         {
-            // Scales every stored point of curve 0 in place; the export table keeps the
-            // uncorrected values.
+            // Scales every stored point of curve 0 in place, and the export table's pressures
+            // with them; an empty cell stays empty.
             var pl = this.GraphControl.GraphPane.CurveList[0].Points;
 
             for (int i = 0; i < pl.Count; i++)
                 pl[i].Y *= factor;
+
+            foreach (System.Data.DataRow row in dt1.Rows)
+                if (!row.IsNull("Давление"))
+                    row["Давление"] = (float)row["Давление"] * factor;
 
             this.UpdateGraph();
         }

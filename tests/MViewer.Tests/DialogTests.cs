@@ -19,6 +19,40 @@ namespace Oblador.MViewer.Tests
             Properties.Settings.Default.TMode = 0;
         }
 
+        /// <summary>
+        /// Search dialog: finds the stand-in's sensor id, polled every 4 s, and presses OK.
+        /// </summary>
+        static void Search(IdInputForm search, string id)
+        {
+            Driver.Get<ComboBox>(search, "cbPort").Text = Driver.Port;
+            Driver.Get<RadioButton>(search, "rbManual").Checked = true;
+            Driver.Get<TextBox>(search, "tbIds").Text = id;
+            Driver.Click(search, "btPoll");
+            search.SensorList[0].Interval = TimeSpan.FromSeconds(4);
+            Driver.Click(search, "btOK");
+        }
+
+        /// <summary>
+        /// Sensor Settings of window: waits for the values read, then sets the output unit and
+        /// presses OK.
+        /// </summary>
+        static void SetUnit(VisualForm window, PressureUnit unit)
+        {
+            Driver.WhenOpen<SensorProperties>(() => Driver.Click(window, "tsmiSensorConfig"), props =>
+            {
+                ComboBox box = Driver.Get<ComboBox>(props, "cbUnit");
+                Driver.WaitFor(() => box.SelectedIndex == (int)PressureUnit.kPa);
+                box.SelectedIndex = (int)unit;
+                Driver.Click(props, "btOK");
+            });
+        }
+
+        static void WriteOutputUnit(byte id, PressureUnit unit)
+        {
+            Sensor sensor = new Sensor { Id = id, OutputUnit = unit };
+            new ModbusReader { PortName = Driver.Port }.WriteAndCheck(sensor, new[] { "OutputUnit" });
+        }
+
         [Fact]
         public void OffsetCalibrationHandsTheEnteredPressureInRangeUnits()
         {
@@ -77,39 +111,77 @@ namespace Oblador.MViewer.Tests
         }
 
         [Fact]
-        public void SensorSettingsWriteTheUnitAndTheWindowIsRescaled()
+        public void SensorSettingsWriteTheUnit_TheWindowsGraphAndExportAreRescaled()
         {
-            Sensor sensor = null;
-            Driver.RunPresenter(search =>
-            {
-                Driver.Get<ComboBox>(search, "cbPort").Text = Driver.Port;
-                Driver.Get<RadioButton>(search, "rbManual").Checked = true;
-                Driver.Get<TextBox>(search, "tbIds").Text = "2";
-                Driver.Click(search, "btPoll");
-                sensor = search.SensorList[0];
-                sensor.Interval = TimeSpan.FromSeconds(4);
-                Driver.Click(search, "btOK");
-            }, windows =>
+            Driver.RunPresenter(search => Search(search, "2"), windows =>
             {
                 IPointList points = Driver.Get<ZedGraphControl>(windows[0], "GraphControl").GraphPane.CurveList[0].Points;
-                Driver.WaitFor(() => points.Count > 0);
+                DataTable export = Driver.Get<DataTable>(windows[0], "dt1");
+                Driver.WaitFor(() => points.Count > 0 && export.Rows.Count > 0);
                 double before = points[0].Y;
-                Driver.WhenOpen<SensorProperties>(() => Driver.Click(windows[0], "tsmiSensorConfig"), props =>
-                {
-                    ComboBox unit = Driver.Get<ComboBox>(props, "cbUnit");
-                    Driver.WaitFor(() => unit.SelectedIndex == (int)PressureUnit.kPa);
-                    unit.SelectedIndex = (int)PressureUnit.Bar;
-                    Driver.Click(props, "btOK");
-                });
+                float exported = (float)export.Rows[0]["Давление"];
+                SetUnit(windows[0], PressureUnit.Bar);
                 Assert.Equal(before * 0.01, points[0].Y, 9);
+                Assert.Equal(exported * 0.01, (float)export.Rows[0]["Давление"], 5);
             });
 
-            ModbusReader reader = new ModbusReader { PortName = Driver.Port };
             Sensor again = new Sensor { Id = 2 };
-            reader.Read(again, "OutputUnit");
+            new ModbusReader { PortName = Driver.Port }.Read(again, "OutputUnit");
+            WriteOutputUnit(2, PressureUnit.kPa);
             Assert.Equal(PressureUnit.Bar, again.OutputUnit);
-            again.OutputUnit = PressureUnit.kPa;
-            reader.WriteAndCheck(again, new[] { "OutputUnit" });
+        }
+
+        [Fact]
+        public void OffsetCalibrationOfASensorInPercentOffersItsRangeUnit()
+        {
+            try
+            {
+                Driver.RunPresenter(search => Search(search, "1"), windows =>
+                {
+                    SetUnit(windows[0], PressureUnit.pcnt);
+                    Driver.WhenOpen<PressureRequest>(() => Driver.Click(windows[0], "tsmiSetZero"), request =>
+                    {
+                        Assert.Equal((int)PressureUnit.kPa, Driver.Get<ComboBox>(request, "cbUnit").SelectedIndex);
+                        Driver.Click(request, "btCancel");
+                    });
+                });
+            }
+            finally
+            {
+                WriteOutputUnit(1, PressureUnit.kPa);
+            }
+        }
+
+        [Fact]
+        public void TemperatureRangeIsReadAndWritten_AnEmptyBoxKeepsTheFormOpen()
+        {
+            Driver.RunPresenter(search => Search(search, "1"), windows =>
+                Driver.WhenOpen<SensorProperties>(() => Driver.Click(windows[0], "tsmiSensorConfig"), props =>
+                {
+                    Driver.WaitFor(() => Driver.Get<Button>(props, "btTemperature").Visible);
+                    Driver.WhenOpen<TemperatureForm>(() => Driver.Click(props, "btTemperature"), form =>
+                    {
+                        TextBox down = Driver.Get<TextBox>(form, "tbRangeTDown"), up = Driver.Get<TextBox>(form, "tbRangeTUp");
+                        Driver.WaitFor(() => down.Text == "0" && up.Text == "60");
+                        down.Text = "";
+                        Assert.Equal(new[] { "Error" }, Driver.Messages(() => Driver.Click(form, "btnWrite")));
+                        Assert.True(form.Visible);
+                        down.Text = "5";
+                        up.Text = "70";
+                        Driver.Click(form, "btnWrite");
+                        Assert.Equal(DialogResult.OK, form.DialogResult);
+                    });
+                    Driver.Click(props, "btCancel");
+                }));
+
+            ModbusReader reader = new ModbusReader { PortName = Driver.Port };
+            Sensor again = new Sensor { Id = 1 };
+            reader.Read(again, new[] { "RangeTDown", "RangeTUp" });
+            uint[] written = { again.RangeTDown, again.RangeTUp };
+            again.RangeTDown = 0;
+            again.RangeTUp = 60;
+            reader.WriteAndCheck(again, new[] { "RangeTDown", "RangeTUp" });
+            Assert.Equal(new uint[] { 5, 70 }, written);
         }
 
         [Fact]

@@ -109,29 +109,44 @@ namespace Oblador.MViewer.Tests
 
         /// <summary>
         /// Runs the program as Program.Main does: choose picks sensors in the search dialog and
-        /// presses OK, body gets their windows, then "close all" in a window's menu ends it.
+        /// presses OK, body gets their windows, then Exit in a window's menu ends it.
         /// </summary>
         public static void RunPresenter(Action<IdInputForm> choose, Action<List<VisualForm>> body)
         {
             Presenter presenter = new Presenter();
             int count = 0;
-            WhenOpen<IdInputForm>(() => WhenOpen<VisualForm>(presenter.Run, first =>
+            bool stuck = false;
+            using (System.Windows.Forms.Timer watchdog = new System.Windows.Forms.Timer { Interval = 10000 })
             {
-                List<VisualForm> windows = null;
-                try
+                watchdog.Tick += (sender, e) =>
                 {
-                    WaitFor(() => (windows = Application.OpenForms.OfType<VisualForm>().Where(f => f.Visible).ToList()).Count == count);
-                    body(windows);
-                }
-                finally
+                    stuck = true;
+                    watchdog.Stop();
+                    Application.ExitThread();
+                };
+                WhenOpen<IdInputForm>(() => WhenOpen<VisualForm>(presenter.Run, first =>
                 {
-                    Click(first, "ToolStripMenuItem1");
-                }
-            }), search =>
-            {
-                choose(search);
-                count = search.SensorList.Count;
-            });
+                    List<VisualForm> windows = null;
+                    try
+                    {
+                        WaitFor(() => (windows = Application.OpenForms.OfType<VisualForm>().Where(f => f.Visible).ToList()).Count == count);
+                        body(windows);
+                    }
+                    finally
+                    {
+                        // Exit in a window's menu, unless body has closed them all; either must end Run.
+                        VisualForm open = Application.OpenForms.OfType<VisualForm>().FirstOrDefault();
+                        if (open != null)
+                            Click(open, "ToolStripMenuItem1");
+                        watchdog.Start();
+                    }
+                }), search =>
+                {
+                    choose(search);
+                    count = search.SensorList.Count;
+                });
+            }
+            Assert.False(stuck, "Presenter.Run did not return");
         }
     }
 }

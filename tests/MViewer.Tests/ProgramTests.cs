@@ -139,6 +139,68 @@ namespace Oblador.MViewer.Tests
         }
 
         [Fact]
+        public void FontSizeMenuOfTheValueBoxesResizesBoth()
+        {
+            Driver.RunPresenter(Found(NewSensor(1)), windows =>
+            {
+                TextBox value = Driver.Get<TextBox>(windows[0], "tbValue");
+                TextBox valueT = Driver.Get<TextBox>(windows[0], "tbValueT");
+                ContextMenuStrip menu = value.ContextMenuStrip;
+                Assert.Same(menu, valueT.ContextMenuStrip);
+                menu.Show(value, 0, 0);
+                menu.Items.Cast<ToolStripItem>().Single(i => i.Text.EndsWith(": 60px")).PerformClick();
+                menu.Close();
+                Assert.Equal(60, value.Font.Size);
+                Assert.Equal(60, valueT.Font.Size);
+            });
+        }
+
+        [Fact]
+        public void HelpOpensTheManualOrTellsWhy_AboutShowsTheVersion()
+        {
+            Driver.RunPresenter(Found(NewSensor(1)), windows =>
+            {
+                string previous = Environment.CurrentDirectory;
+                Environment.CurrentDirectory = Path.GetTempPath();
+                try
+                {
+                    Assert.Equal(new[] { LangVisualizer.FileNotFound }, Driver.Messages(() => Driver.Click(windows[0], "tsmiHelp")));
+                }
+                finally
+                {
+                    Environment.CurrentDirectory = previous;
+                }
+                // Nothing here opens a PDF.
+                Assert.True(File.Exists("manual_ru.pdf"));
+                Assert.Equal(new[] { LangVisualizer.NotPdf }, Driver.Messages(() => Driver.Click(windows[0], "tsmiHelp")));
+
+                Driver.WhenOpen<AboutBox>(() => Driver.Click(windows[0], "tsmiAbout"), about =>
+                {
+                    Assert.Equal(string.Format(LangVisualizer.Version, typeof(Presenter).Assembly.GetName().Version), Driver.Get<System.Windows.Forms.Label>(about, "lbVersion").Text);
+                    about.Close();
+                });
+            });
+        }
+
+        [Fact]
+        public void ClosingAWindowStopsPollingItsSensor_ClosingTheLastEndsTheProgram()
+        {
+            Sensor[] sensors = { NewSensor(1), NewSensor(2) };
+            foreach (Sensor sensor in sensors)
+                sensor.Interval = TimeSpan.FromMilliseconds(300);
+            Driver.RunPresenter(Found(sensors), windows =>
+            {
+                sensors[0].Form.Close();
+                System.Threading.Thread.Sleep(500);
+                DateTime closed = sensors[0].LastReadTime, open = sensors[1].LastReadTime;
+                System.Threading.Thread.Sleep(1000);
+                Assert.Equal(closed, sensors[0].LastReadTime);
+                Assert.True(sensors[1].LastReadTime > open);
+                sensors[1].Form.Close();
+            });
+        }
+
+        [Fact]
         public void ArrangeTilesTheScreen_TooNarrowTilesGetTheManyWindowsMessage()
         {
             Driver.RunPresenter(Found(NewSensor(1), NewSensor(2), NewSensor(3), NewSensor(4)), windows =>
