@@ -24,10 +24,7 @@ namespace Oblador.MViewer.Tests
         /// </summary>
         static void Search(IdInputForm search, string id)
         {
-            Driver.Get<ComboBox>(search, "cbPort").Text = Driver.Port;
-            Driver.Get<RadioButton>(search, "rbManual").Checked = true;
-            Driver.Get<TextBox>(search, "tbIds").Text = id;
-            Driver.Click(search, "btPoll");
+            Driver.SearchIds(search, id);
             search.SensorList[0].Interval = TimeSpan.FromSeconds(4);
             Driver.Click(search, "btOK");
         }
@@ -92,10 +89,7 @@ namespace Oblador.MViewer.Tests
             IdInputForm search = new IdInputForm(new ModbusReader());
             Driver.WhenOpen<IdInputForm>(() => search.ShowDialog(), form =>
             {
-                Driver.Get<ComboBox>(form, "cbPort").Text = Driver.Port;
-                Driver.Get<RadioButton>(form, "rbManual").Checked = true;
-                Driver.Get<TextBox>(form, "tbIds").Text = "1-2, 9";
-                Driver.Click(form, "btPoll");
+                Driver.SearchIds(form, "1-2, 9");
                 Assert.Equal(new byte[] { 1, 2 }, form.SensorList.Select(s => s.Id));
                 Assert.Equal(new uint[] { 100011, 100022 }, form.SensorList.Select(s => s.Serial));
                 Assert.Equal(new[] { "1 100011", "2 100022" }, Driver.Get<ListView>(form, "lvSensors").Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text));

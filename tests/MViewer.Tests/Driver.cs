@@ -36,6 +36,17 @@ namespace Oblador.MViewer.Tests
         }
 
         /// <summary>
+        /// Search dialog: the stand-in's port, ids listed by hand, Search pressed.
+        /// </summary>
+        public static void SearchIds(IdInputForm search, string ids)
+        {
+            Get<ComboBox>(search, "cbPort").Text = Port;
+            Get<RadioButton>(search, "rbManual").Checked = true;
+            Get<TextBox>(search, "tbIds").Text = ids;
+            Click(search, "btPoll");
+        }
+
+        /// <summary>
         /// Lets the message loop run, idle passes included, until condition holds, at most ten
         /// seconds.
         /// </summary>

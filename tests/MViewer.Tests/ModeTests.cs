@@ -22,11 +22,8 @@ namespace Oblador.MViewer.Tests
         /// </summary>
         static void SearchOnlyTemperature(IdInputForm search, string ids)
         {
-            Driver.Get<ComboBox>(search, "cbPort").Text = Driver.Port;
             Driver.Get<ComboBox>(search, "cbTMode").SelectedIndex = 3;
-            Driver.Get<RadioButton>(search, "rbManual").Checked = true;
-            Driver.Get<TextBox>(search, "tbIds").Text = ids;
-            Driver.Click(search, "btPoll");
+            Driver.SearchIds(search, ids);
             Driver.Click(search, "btOK");
         }
 
