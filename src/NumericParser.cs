@@ -54,7 +54,9 @@ namespace Oblador.MViewer
                         int start = int.Parse(range[0].Trim());
                         int stop = int.Parse(range[1].Trim());
 
-                        // A reversed range such as "12-10" adds nothing; "10-12" adds 10, 11, 12.
+                        // A reversed range such as "12-10" is an invalid range; "10-12" adds 10, 11, 12.
+                        if (start > stop)
+                            throw new ArgumentException(LangVisualizer.messageInadmissibleExpression + " '" + subString + "'");
                         for (int i = start; i <= stop; i++)
                         {
                             result.Add(i);

@@ -306,6 +306,7 @@ namespace Oblador.MViewer
           sens.Form.CorrectY(UnitConverter.GetConvertK(PrevUnit, sens.OutputUnit));
         }
       }
+      props.Dispose();
     }
 
     void SetIntervalForAll(VisualForm form)

@@ -56,7 +56,7 @@ namespace Oblador.MViewer
     {
       TimeSpan onceInTreeSec = new TimeSpan(0, 0, 1);
       Random key = new Random();
-      // The loop ends on its own when the last sensor is removed.
+      // The loop ends on Stop, or on its own when the last sensor is removed before a wait.
       while (sensors.Count > 0 && running )
       {
         DateTime minNextTime;
@@ -65,13 +65,15 @@ namespace Oblador.MViewer
           minNextTime = GetMinNextTime(sensors);
         }
         TimeSpan ts = minNextTime - DateTime.Now;
-        while (ts.Ticks > 0)
+        while (ts.Ticks > 0 && running)
         {
-          // Long waits are cut into one-second sleeps so the due time is recomputed as intervals
-          // change.
+          // Long waits are cut into one-second sleeps so Stop is noticed and the due time is
+          // recomputed as intervals change.
           if (ts > onceInTreeSec)
           {
             Thread.Sleep(onceInTreeSec);
+            lock (sensors)
+              minNextTime = GetMinNextTime(sensors);
             ts = minNextTime - DateTime.Now;
           }
           else

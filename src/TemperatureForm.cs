@@ -67,7 +67,16 @@ namespace Oblador.MViewer
         void Read()
         {
             //чтение
-            reader.Read(Sensor, readparams);
+            try
+            {
+                reader.Read(Sensor, readparams);
+            }
+            catch (Exception ex)
+            {
+                // The sensor does not answer or answers garbage: the boxes keep what they show.
+                MessageBox.Show(this, ex.Message);
+                return;
+            }
 
             //вывод
             tbRangeTDown.Text = Sensor.RangeTDown.ToString();

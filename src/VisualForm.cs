@@ -837,7 +837,8 @@ namespace Oblador.MViewer
 
                 GraphControl.GraphPane.CurveList[0].Label.Text = s.CurrentPreasure.ToString();
 
-                points.Add(DateTime.Now.ToOADate(), s.CurrentPreasure);
+                // The point is added on the UI thread, the one that draws and rescales the chart.
+                this.BeginInvoke((Action<double, double>)points.Add, DateTime.Now.ToOADate(), s.CurrentPreasure);
 
 
                 if (FirstUnpaintedPointAdded == DateTime.MaxValue)
@@ -871,7 +872,7 @@ namespace Oblador.MViewer
 
             GraphControl.GraphPane.CurveList[0].Label.Text = s.CurrentPreasure.ToString();
 
-            points.Add(DateTime.Now.ToOADate(), s.CurrentPreasure);
+            this.BeginInvoke((Action<double, double>)points.Add, DateTime.Now.ToOADate(), s.CurrentPreasure);
 
             // Temperature is plotted only when the second curve exists.
             if (TMode == 2)
@@ -880,7 +881,7 @@ namespace Oblador.MViewer
 
                 GraphControl.GraphPane.CurveList[1].Label.Text = s.CurrentTemperature.ToString();
 
-                pointsSetT.Add(DateTime.Now.ToOADate(), s.CurrentTemperature);
+                this.BeginInvoke((Action<double, double>)pointsSetT.Add, DateTime.Now.ToOADate(), s.CurrentTemperature);
             }
 
             if (FirstUnpaintedPointAdded == DateTime.MaxValue)
@@ -913,7 +914,7 @@ namespace Oblador.MViewer
 
                 GraphControl.GraphPane.CurveList[0].Label.Text = s.CurrentTemperature.ToString();
 
-                points.Add(DateTime.Now.ToOADate(), s.CurrentTemperature);
+                this.BeginInvoke((Action<double, double>)points.Add, DateTime.Now.ToOADate(), s.CurrentTemperature);
 
 
                 if (FirstUnpaintedPointAdded == DateTime.MaxValue)

@@ -157,6 +157,10 @@ namespace Oblador.MViewer.Tests
                     {
                         TextBox down = Driver.Get<TextBox>(form, "tbRangeTDown"), up = Driver.Get<TextBox>(form, "tbRangeTUp");
                         Driver.WaitFor(() => down.Text == "0" && up.Text == "60");
+                        form.Sensor.Id = 9;
+                        Assert.Equal(new[] { Lang.NoReply }, Driver.Messages(() => Driver.Click(form, "btnRead")));
+                        form.Sensor.Id = 1;
+                        Assert.Equal("60", up.Text);
                         down.Text = "";
                         Assert.Equal(new[] { "Error" }, Driver.Messages(() => Driver.Click(form, "btnWrite")));
                         Assert.True(form.Visible);

@@ -94,6 +94,18 @@ namespace Oblador.MViewer.Tests
                 form.AddValP(sensor);
                 Driver.WaitFor(() => value.Text == "-----");
                 Assert.Equal(1, pane.CurveList[0].Points.Count);
+
+                // Readings from the reader thread while this thread redraws the chart.
+                sensor.CurrentPreasure = 100;
+                System.Threading.Thread reader = new System.Threading.Thread(() =>
+                {
+                    for (int i = 0; i < 20000; i++)
+                        form.AddValP(sensor);
+                });
+                reader.Start();
+                while (reader.IsAlive)
+                    form.UpdateGraph();
+                Driver.WaitFor(() => pane.CurveList[0].Points.Count == 20001);
             });
         }
 
@@ -196,7 +208,13 @@ namespace Oblador.MViewer.Tests
                 System.Threading.Thread.Sleep(1000);
                 Assert.Equal(closed, sensors[0].LastReadTime);
                 Assert.True(sensors[1].LastReadTime > open);
+
+                // A minute's wait for the next poll does not hold up the end.
+                sensors[1].Interval = TimeSpan.FromMinutes(1);
+                System.Threading.Thread.Sleep(1000);
+                DateTime start = DateTime.Now;
                 sensors[1].Form.Close();
+                Assert.InRange(DateTime.Now - start, TimeSpan.Zero, TimeSpan.FromSeconds(3));
             });
         }
 
