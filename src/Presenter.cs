@@ -216,8 +216,7 @@ namespace Oblador.MViewer
 
     void HelpPressed()
     {
-      Process proc = null; // create a process object (lets you start external programs)
-      proc = new Process(); // instantiate the object
+      Process proc = new Process(); // create a process object (lets you start external programs)
       switch (LangVisualizer.Language)
       {
         case Language.RU:

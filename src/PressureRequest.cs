@@ -96,9 +96,7 @@ namespace Oblador.MViewer
                 {
                     // Sensor must be set before OK is pressed, and the action receives the value
                     // in the sensor's range unit.
-                    double setedPressure_UnitRange = Convert((PressureUnit)cbUnit.SelectedIndex, (PressureUnit)Sensor.Range.Unit, setedPressure);
-                    
-                    SetZero(setedPressure_UnitRange);
+                    SetZero(Convert((PressureUnit)cbUnit.SelectedIndex, (PressureUnit)Sensor.Range.Unit, setedPressure));
                    
                    
                 }

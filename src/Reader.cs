@@ -48,14 +48,13 @@ namespace Oblador.MViewer
       DateTime min = DateTime.MaxValue;
       foreach (Sensor sens in sensors)
         if (sens.LastReadTime + sens.Interval < min)
-          min = sens.LastReadTime + sens.Interval + new TimeSpan(days: 0, hours: 0, minutes: 0, seconds: 0, milliseconds: 0);
+          min = sens.LastReadTime + sens.Interval;
       return min;
     }
 
     void loop()
     {
       TimeSpan onceInTreeSec = new TimeSpan(0, 0, 1);
-      Random key = new Random();
       // The loop ends on Stop, or on its own when the last sensor is removed before a wait.
       while (sensors.Count > 0 && running )
       {

@@ -94,11 +94,11 @@ namespace Oblador.MViewer
             try
             {
                 //ввод
-                Sensor.RangeTDown = (uint)Convert.ToUInt16(tbRangeTDown.Text);
+                Sensor.RangeTDown = Convert.ToUInt16(tbRangeTDown.Text);
                 // Both conversions accept only 0..65535. Empty, negative or non-numeric text throws
                 // into the handlers below. If this second line throws, Sensor keeps the new lower
                 // limit with the old upper one.
-                Sensor.RangeTUp = (uint)Convert.ToUInt16(tbRangeTUp.Text);
+                Sensor.RangeTUp = Convert.ToUInt16(tbRangeTUp.Text);
 
                 //запись
                 // This uses the same list as Read, so exactly the two fields set above are written

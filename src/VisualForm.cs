@@ -193,9 +193,7 @@ namespace Oblador.MViewer
 
             var bs = ExpLnFunction.Exp((sender as TrackBar).Value);
             // Example: a result of 30 gives 300,000,000 ticks, a 30 s span.
-            var ts = new TimeSpan(10000000L * Tools.CorrectHuman(bs, timeSteps));
-
-            timeScale = ts;
+            timeScale = new TimeSpan(10000000L * Tools.CorrectHuman(bs, timeSteps));
 
             PrintTimeScale();
             UpdateGraph();
@@ -278,11 +276,10 @@ namespace Oblador.MViewer
                         prepl = Math.Truncate(Math.Log10(Math.Abs(Math.Truncate(valueP))))+1;
                         if (prepl > 6) prepl = 6;
                         else if (prepl < 1) prepl = 1;
-                        else prepl = prepl;
                         l = 6 - prepl;
 
 
-                        tbValue.Text = string.Format("{0:F" + (l).ToString() + "} " + ValuePFormatStringUnit, valueP);
+                        tbValue.Text = string.Format("{0:F" + l.ToString() + "} " + ValuePFormatStringUnit, valueP);
 
                     }
                     else
@@ -320,11 +317,10 @@ namespace Oblador.MViewer
                     prepl = Math.Truncate(Math.Log10(Math.Abs(Math.Truncate(valueP)))) + 1;
                     if (prepl > 6) prepl = 6;
                     else if (prepl < 1) prepl = 1;
-                    else prepl = prepl;
                     l = 6 - prepl;
 
 
-                    tvalP = string.Format("{0:F" + (l).ToString() + "} " + ValuePFormatStringUnit, valueP);
+                    tvalP = string.Format("{0:F" + l.ToString() + "} " + ValuePFormatStringUnit, valueP);
                     
                 }
                 else
@@ -410,9 +406,7 @@ namespace Oblador.MViewer
                 pane.Y2Axis.Title.FontSpec.FontColor = Color.Green;
                 pane.Y2Axis.Title.Text = LangVisualizer.Temperature;
                 pane.YAxis.Title.Text = LangVisualizer.Pressure;
-                float size2;
-                size2 = 14;
-                pane.Y2Axis.Scale.FontSpec.Size = pane.Y2Axis.Title.FontSpec.Size = size2;
+                pane.Y2Axis.Scale.FontSpec.Size = pane.Y2Axis.Title.FontSpec.Size = 14;
             }
             else if (TMode==3)
             {
@@ -427,7 +421,6 @@ namespace Oblador.MViewer
             #region No Legend
             pane.Legend.IsVisible = false;
             pane.Title.IsVisible = false;
-            RectangleF legendRect = pane.Legend.Rect;
             #endregion
 
             // Keeps font sizes fixed instead of scaling them with the pane.
@@ -439,9 +432,7 @@ namespace Oblador.MViewer
             pane.YAxis.Scale.MagAuto = false;
             pane.YAxis.Scale.Mag = 0;
             pane.YAxis.Title.FontSpec.FontColor = Color.Blue;
-            float size;
-            size = 14;
-            pane.YAxis.Scale.FontSpec.Size = pane.YAxis.Title.FontSpec.Size = size;
+            pane.YAxis.Scale.FontSpec.Size = pane.YAxis.Title.FontSpec.Size = 14;
 
             pane.XAxis.Scale.MagAuto = false;
             pane.XAxis.Scale.Mag = 0;
@@ -975,7 +966,6 @@ namespace Oblador.MViewer
             {
                 if (maxdots > ResolutionP) maxdots = ResolutionP;
                 else if (maxdots < 0) maxdots = 0;
-                else maxdots = maxdots;
                 ValuePFormatString = "F" + (ResolutionP - maxdots).ToString();
             }
             // Wrapped into a composite format string with the unit after a space, for
