@@ -193,7 +193,7 @@ namespace Oblador.MViewer
 
             var bs = ExpLnFunction.Exp((sender as TrackBar).Value);
             // Example: a result of 30 gives 300,000,000 ticks, a 30 s span.
-            timeScale = new TimeSpan(10000000L * Tools.CorrectHuman(bs, timeSteps));
+            timeScale = new TimeSpan(TimeSpan.TicksPerSecond * Tools.CorrectHuman(bs, timeSteps));
 
             PrintTimeScale();
             UpdateGraph();
@@ -213,7 +213,7 @@ namespace Oblador.MViewer
         void Interval_Scroll(object sender, EventArgs e)
         {
             var bs = ExpLnFunction.Exp((sender as TrackBar).Value);
-            interval =  new TimeSpan(10000 * Tools.CorrectHuman(bs, intervalDivisors));
+            interval =  new TimeSpan(TimeSpan.TicksPerMillisecond * Tools.CorrectHuman(bs, intervalDivisors));
 
             PrintInterval(interval);
 
@@ -558,7 +558,7 @@ namespace Oblador.MViewer
                 // The cast drops fractional seconds. BaseTic is rounded to a whole multiple of the
                 // step near Min, so ticks land on round clock times. Example: a 5 s step with Min
                 // at hh:mm:03 puts the first tick at hh:mm:05.
-                double majorStep = new TimeSpan((int)majorStepSeconds * 10000000L).TotalDays;
+                double majorStep = new TimeSpan((int)majorStepSeconds * TimeSpan.TicksPerSecond).TotalDays;
                 double majors = xs.Min + majorStep / 2;
                 xs.BaseTic = Math.Round(majors / majorStep) * majorStep;
             }
@@ -816,7 +816,7 @@ namespace Oblador.MViewer
                     SetValueP(s.CurrentPreasure);
                     // The shown interval follows the sensor's measured interval, truncated to
                     // whole milliseconds.
-                    interval = new TimeSpan(10000 * (long)s.RealInterval.TotalMilliseconds);
+                    interval = new TimeSpan(TimeSpan.TicksPerMillisecond * (long)s.RealInterval.TotalMilliseconds);
                     PrintInterval(interval);
                 }
             }));
@@ -851,7 +851,7 @@ namespace Oblador.MViewer
                     NewDr["Температура"] = s.CurrentTemperature;
                     dt1.Rows.Add(NewDr);
                     SetValuePT(s.CurrentPreasure, s.CurrentTemperature);
-                    interval = new TimeSpan(10000 * (long)s.RealInterval.TotalMilliseconds);
+                    interval = new TimeSpan(TimeSpan.TicksPerMillisecond * (long)s.RealInterval.TotalMilliseconds);
                     PrintInterval(interval);
                 }
             }));
@@ -893,7 +893,7 @@ namespace Oblador.MViewer
                         NewDr["Температура"] = s.CurrentTemperature;
                         dt1.Rows.Add(NewDr);
                         SetValueT(s.CurrentTemperature);
-                        interval = new TimeSpan(10000 * (long)s.RealInterval.TotalMilliseconds);
+                        interval = new TimeSpan(TimeSpan.TicksPerMillisecond * (long)s.RealInterval.TotalMilliseconds);
                         PrintInterval(interval);
                     }
             }));
