@@ -131,7 +131,7 @@ namespace Oblador.MViewer
         static string[] _VtsmiSensorConfig = new string[] { "Настроить датчик", "Sensor Settings" };
         static string[] _VtsmiSetZero   = new string[] { "Компенсация начального выходного сигнала", "Offset Calibration" };
         static string[] _VtsmiExport    = new string[] { "Экспорт данных","Data export" };
-        static string[] _VtoolStripMenuItem2 = new string[] { "Упорядочить окна", "Order windows" };
+        static string[] _VtsmiArrange = new string[] { "Упорядочить окна", "Order windows" };
         static string[] _VtsmiSetIntervalForAll = new string[] { "Установить текущий интервал опроса для всех датчиков", "Set the current polling interval for all sensors" };
         static string[] _VtsmiSetTimeScaleForAll  = new string[] { "Установить текущий масштаб графика для всех датчиков", "Set the current graph scale for all sensors" };
         static string[] _VtsmiHelp      = new string[] { "Справка", "Information" };
@@ -556,9 +556,9 @@ namespace Oblador.MViewer
         {
             get { return _VtsmiSetZero[language]; }
         }
-        public static string VtoolStripMenuItem2
+        public static string VtsmiArrange
         {
-            get { return _VtoolStripMenuItem2[language]; }
+            get { return _VtsmiArrange[language]; }
         }
         public static string VtsmiSetIntervalForAll
         {

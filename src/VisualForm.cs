@@ -30,7 +30,7 @@ namespace Oblador.MViewer
 
         System.Windows.Forms.TrackBar tbInterval;
         System.Windows.Forms.TrackBar tbTimeScale;
-        System.Data.DataTable dt1;
+        System.Data.DataTable readingsTable;
 
         List<int> ValuePFormatStringArray;
         string ValuePFormatStringUnit;
@@ -70,8 +70,8 @@ namespace Oblador.MViewer
         private System.Windows.Forms.Button btInterval;
         private ZedGraph.ZedGraphControl GraphControl;
         private System.Windows.Forms.ContextMenuStrip contextMenu;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem2;
-        private System.Windows.Forms.ToolStripMenuItem ToolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem tsmiArrange;
+        private System.Windows.Forms.ToolStripMenuItem tsmiExit;
         private System.Windows.Forms.Panel panelTop;
         private System.Windows.Forms.TextBox tbValue;
         private System.Windows.Forms.Button btTimeScale;
@@ -83,7 +83,7 @@ namespace Oblador.MViewer
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolTip toolTip;
         private System.Windows.Forms.ToolStripMenuItem tsmiSetZero;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem4;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
         private System.Windows.Forms.ToolStripMenuItem tsmiHelp;
         private System.Windows.Forms.ToolStripMenuItem tsmiAbout;
         private System.Windows.Forms.ToolTip ttError;
@@ -109,13 +109,13 @@ namespace Oblador.MViewer
         {
             InitializeComponent();
 
-            dt1 = new System.Data.DataTable();
+            readingsTable = new System.Data.DataTable();
             // AddValP, AddValPT and AddValT fill rows by these column names, so the names must
             // match. Columns left unset stay empty: pressure-only rows have no temperature, and
             // temperature-only rows no pressure.
-            dt1.Columns.Add(new System.Data.DataColumn("Дата", typeof(string))); 
-            dt1.Columns.Add(new System.Data.DataColumn("Давление", typeof(float)));
-            dt1.Columns.Add(new System.Data.DataColumn("Температура", typeof(float)));
+            readingsTable.Columns.Add(new System.Data.DataColumn("Дата", typeof(string))); 
+            readingsTable.Columns.Add(new System.Data.DataColumn("Давление", typeof(float)));
+            readingsTable.Columns.Add(new System.Data.DataColumn("Температура", typeof(float)));
 
          
             // TMode must be set before GraphConfig runs below, because GraphConfig reads it to
@@ -126,10 +126,10 @@ namespace Oblador.MViewer
             tsmiSensorConfig.Text = LangVisualizer.VtsmiSensorConfig;
             tsmiSetZero.Text = LangVisualizer.VtsmiSetZero;
             tsmiExport.Text = LangVisualizer.VtsmiExport;
-            toolStripMenuItem2.Text =LangVisualizer.VtoolStripMenuItem2;
+            tsmiArrange.Text =LangVisualizer.VtsmiArrange;
             tsmiSetIntervalForAll.Text = LangVisualizer.VtsmiSetIntervalForAll;
             tsmiSetTimeScaleForAll.Text = LangVisualizer.VtsmiSetTimeScaleForAll;
-            ToolStripMenuItem1.Text = LangVisualizer.btExit ;
+            tsmiExit.Text = LangVisualizer.btExit ;
             lbRefSensor.Text= LangVisualizer.lbRefSensor;
             tsmiHelp.Text = LangVisualizer.VtsmiHelp;
             tsmiAbout.Text = LangVisualizer.VtsmiAbout;
@@ -740,7 +740,7 @@ namespace Oblador.MViewer
             for (int i = 0; i < pl.Count; i++)
                 pl[i].Y *= factor;
 
-            foreach (System.Data.DataRow row in dt1.Rows)
+            foreach (System.Data.DataRow row in readingsTable.Rows)
                 if (!row.IsNull("Давление"))
                     row["Давление"] = (float)row["Давление"] * factor;
 
@@ -809,10 +809,10 @@ namespace Oblador.MViewer
                 if ((DateTime.Now - prevShowValueTime).Ticks > 2000000)
                 {
                     prevShowValueTime = DateTime.Now;
-                    System.Data.DataRow NewDr = dt1.NewRow();
+                    System.Data.DataRow NewDr = readingsTable.NewRow();
                     NewDr["Дата"] = s.LastReadTime.ToString("dd.MM.yyyy HH:mm:ss.ff");
                     NewDr["Давление"] = s.CurrentPreasure;
-                    dt1.Rows.Add(NewDr);
+                    readingsTable.Rows.Add(NewDr);
                     SetValueP(s.CurrentPreasure);
                     // The shown interval follows the sensor's measured interval, truncated to
                     // whole milliseconds.
@@ -845,11 +845,11 @@ namespace Oblador.MViewer
                 if ((DateTime.Now - prevShowValueTime).Ticks > 2000000)
                 {
                     prevShowValueTime = DateTime.Now;
-                    System.Data.DataRow NewDr = dt1.NewRow();
+                    System.Data.DataRow NewDr = readingsTable.NewRow();
                     NewDr["Дата"] = s.LastReadTime.ToString("dd.MM.yyyy HH:mm:ss.ff");
                     NewDr["Давление"] = s.CurrentPreasure;
                     NewDr["Температура"] = s.CurrentTemperature;
-                    dt1.Rows.Add(NewDr);
+                    readingsTable.Rows.Add(NewDr);
                     SetValuePT(s.CurrentPreasure, s.CurrentTemperature);
                     interval = new TimeSpan(TimeSpan.TicksPerMillisecond * (long)s.RealInterval.TotalMilliseconds);
                     PrintInterval(interval);
@@ -888,10 +888,10 @@ namespace Oblador.MViewer
                     if ((DateTime.Now - prevShowValueTime).Ticks > 2000000)
                     {
                         prevShowValueTime = DateTime.Now;
-                        System.Data.DataRow NewDr = dt1.NewRow();
+                        System.Data.DataRow NewDr = readingsTable.NewRow();
                         NewDr["Дата"] = s.LastReadTime.ToString("dd.MM.yyyy HH:mm:ss.ff");
                         NewDr["Температура"] = s.CurrentTemperature;
-                        dt1.Rows.Add(NewDr);
+                        readingsTable.Rows.Add(NewDr);
                         SetValueT(s.CurrentTemperature);
                         interval = new TimeSpan(TimeSpan.TicksPerMillisecond * (long)s.RealInterval.TotalMilliseconds);
                         PrintInterval(interval);
@@ -994,7 +994,7 @@ namespace Oblador.MViewer
 
         private void tsmiExport_Click(object sender, EventArgs e)
         {
-            ExportForm frm = new ExportForm(dt1, TMode, ValuePFormatString, "{0:F1} °C");
+            ExportForm frm = new ExportForm(readingsTable, TMode, ValuePFormatString, "{0:F1} °C");
 
             frm.ShowDialog();
         }
@@ -1069,13 +1069,13 @@ namespace Oblador.MViewer
             this.tsmiSetZero = new System.Windows.Forms.ToolStripMenuItem();
             this.tsmiExport = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
-            this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.tsmiArrange = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.tsmiSetIntervalForAll = new System.Windows.Forms.ToolStripMenuItem();
             this.tsmiSetTimeScaleForAll = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            this.ToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem4 = new System.Windows.Forms.ToolStripSeparator();
+            this.tsmiExit = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripSeparator4 = new System.Windows.Forms.ToolStripSeparator();
             this.tsmiHelp = new System.Windows.Forms.ToolStripMenuItem();
             this.tsmiAbout = new System.Windows.Forms.ToolStripMenuItem();
             this.panelTop = new System.Windows.Forms.Panel();
@@ -1125,13 +1125,13 @@ namespace Oblador.MViewer
             this.tsmiSetZero,
             this.tsmiExport,
             this.toolStripSeparator3,
-            this.toolStripMenuItem2,
+            this.tsmiArrange,
             this.toolStripSeparator2,
             this.tsmiSetIntervalForAll,
             this.tsmiSetTimeScaleForAll,
             this.toolStripSeparator1,
-            this.ToolStripMenuItem1,
-            this.toolStripMenuItem4,
+            this.tsmiExit,
+            this.toolStripSeparator4,
             this.tsmiHelp,
             this.tsmiAbout});
             this.contextMenu.Name = "contextMenuStrip1";
@@ -1163,12 +1163,12 @@ namespace Oblador.MViewer
             this.toolStripSeparator3.Name = "toolStripSeparator3";
             this.toolStripSeparator3.Size = new System.Drawing.Size(387, 6);
             // 
-            // toolStripMenuItem2
+            // tsmiArrange
             // 
-            this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-            this.toolStripMenuItem2.Size = new System.Drawing.Size(390, 22);
-            this.toolStripMenuItem2.Text = "Упорядочить окна";
-            this.toolStripMenuItem2.Click += new System.EventHandler(this.tsmiArrange_Click);
+            this.tsmiArrange.Name = "tsmiArrange";
+            this.tsmiArrange.Size = new System.Drawing.Size(390, 22);
+            this.tsmiArrange.Text = "Упорядочить окна";
+            this.tsmiArrange.Click += new System.EventHandler(this.tsmiArrange_Click);
             // 
             // toolStripSeparator2
             // 
@@ -1194,17 +1194,17 @@ namespace Oblador.MViewer
             this.toolStripSeparator1.Name = "toolStripSeparator1";
             this.toolStripSeparator1.Size = new System.Drawing.Size(387, 6);
             // 
-            // ToolStripMenuItem1
+            // tsmiExit
             // 
-            this.ToolStripMenuItem1.Name = "ToolStripMenuItem1";
-            this.ToolStripMenuItem1.Size = new System.Drawing.Size(390, 22);
-            this.ToolStripMenuItem1.Text = "Закрыть все окна";
-            this.ToolStripMenuItem1.Click += new System.EventHandler(this.tsmiExit_Click);
+            this.tsmiExit.Name = "tsmiExit";
+            this.tsmiExit.Size = new System.Drawing.Size(390, 22);
+            this.tsmiExit.Text = "Закрыть все окна";
+            this.tsmiExit.Click += new System.EventHandler(this.tsmiExit_Click);
             // 
-            // toolStripMenuItem4
+            // toolStripSeparator4
             // 
-            this.toolStripMenuItem4.Name = "toolStripMenuItem4";
-            this.toolStripMenuItem4.Size = new System.Drawing.Size(387, 6);
+            this.toolStripSeparator4.Name = "toolStripSeparator4";
+            this.toolStripSeparator4.Size = new System.Drawing.Size(387, 6);
             // 
             // tsmiHelp
             // 

@@ -110,7 +110,7 @@ namespace Oblador.MViewer.Tests
             Driver.RunPresenter(search => Search(search, "2"), windows =>
             {
                 IPointList points = Driver.Get<ZedGraphControl>(windows[0], "GraphControl").GraphPane.CurveList[0].Points;
-                DataTable export = Driver.Get<DataTable>(windows[0], "dt1");
+                DataTable export = Driver.Get<DataTable>(windows[0], "readingsTable");
                 Driver.WaitFor(() => points.Count > 0 && export.Rows.Count > 0);
                 double before = points[0].Y;
                 float exported = (float)export.Rows[0]["Давление"];

@@ -148,7 +148,7 @@ namespace Oblador.MViewer.Tests
                         // Exit in a window's menu, unless body has closed them all; either must end Run.
                         VisualForm open = Application.OpenForms.OfType<VisualForm>().FirstOrDefault();
                         if (open != null)
-                            Click(open, "ToolStripMenuItem1");
+                            Click(open, "tsmiExit");
                         watchdog.Start();
                     }
                 }), search =>

@@ -233,7 +233,7 @@ namespace Oblador.MViewer.Tests
 
                 foreach (VisualForm w in windows)
                     w.MinimumSize = new Size(tile.Width + 1, 100);
-                Assert.Equal(new[] { LangVisualizer.ManyWindows }, Driver.Messages(() => Driver.Click(windows[0], "toolStripMenuItem2")));
+                Assert.Equal(new[] { LangVisualizer.ManyWindows }, Driver.Messages(() => Driver.Click(windows[0], "tsmiArrange")));
             });
         }
     }
