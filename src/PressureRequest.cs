@@ -91,12 +91,12 @@ namespace Oblador.MViewer
         {
             if (rbSetZero.Checked)
             {
-                double setedPressure;
-                if (double.TryParse(tbPressureInput.Text, out setedPressure))
+                double enteredPressure;
+                if (double.TryParse(tbPressureInput.Text, out enteredPressure))
                 {
                     // Sensor must be set before OK is pressed, and the action receives the value
                     // in the sensor's range unit.
-                    SetZero(Convert((PressureUnit)cbUnit.SelectedIndex, (PressureUnit)Sensor.Range.Unit, setedPressure));
+                    SetZero(Convert((PressureUnit)cbUnit.SelectedIndex, (PressureUnit)Sensor.Range.Unit, enteredPressure));
                    
                    
                 }

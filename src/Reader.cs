@@ -54,7 +54,7 @@ namespace Oblador.MViewer
 
     void loop()
     {
-      TimeSpan onceInTreeSec = new TimeSpan(0, 0, 1);
+      TimeSpan oneSecond = new TimeSpan(0, 0, 1);
       // The loop ends on Stop, or on its own when the last sensor is removed before a wait.
       while (sensors.Count > 0 && running )
       {
@@ -68,9 +68,9 @@ namespace Oblador.MViewer
         {
           // Long waits are cut into one-second sleeps so Stop is noticed and the due time is
           // recomputed as intervals change.
-          if (ts > onceInTreeSec)
+          if (ts > oneSecond)
           {
-            Thread.Sleep(onceInTreeSec);
+            Thread.Sleep(oneSecond);
             lock (sensors)
               minNextTime = GetMinNextTime(sensors);
             ts = minNextTime - DateTime.Now;

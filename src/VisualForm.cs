@@ -191,9 +191,9 @@ namespace Oblador.MViewer
         private void TimeScale_Scroll(object sender, EventArgs e)
         {
 
-            var bs = ExpLnFunction.Exp((sender as TrackBar).Value);
+            var seconds = ExpLnFunction.Exp((sender as TrackBar).Value);
             // Example: a result of 30 gives 300,000,000 ticks, a 30 s span.
-            timeScale = new TimeSpan(TimeSpan.TicksPerSecond * Tools.CorrectHuman(bs, timeSteps));
+            timeScale = new TimeSpan(TimeSpan.TicksPerSecond * Tools.CorrectHuman(seconds, timeSteps));
 
             PrintTimeScale();
             UpdateGraph();
@@ -212,8 +212,8 @@ namespace Oblador.MViewer
 
         void Interval_Scroll(object sender, EventArgs e)
         {
-            var bs = ExpLnFunction.Exp((sender as TrackBar).Value);
-            interval =  new TimeSpan(TimeSpan.TicksPerMillisecond * Tools.CorrectHuman(bs, intervalDivisors));
+            var milliseconds = ExpLnFunction.Exp((sender as TrackBar).Value);
+            interval =  new TimeSpan(TimeSpan.TicksPerMillisecond * Tools.CorrectHuman(milliseconds, intervalDivisors));
 
             PrintInterval(interval);
 
@@ -267,19 +267,19 @@ namespace Oblador.MViewer
 
                     if (isReference)
                     {
-                        double l;
-                        double prepl;
+                        double decimals;
+                        double integerDigits;
                         // Counts the digits of the integer part, clamped to 1..6, and shows 6
                         // minus that many decimals. Example: 123.4567 has 3 digits and shows as
                         // 123.457. For a magnitude below 1, the logarithm of 0 is negative
                         // infinity, which the clamp turns into 1 digit, giving 5 decimals.
-                        prepl = Math.Truncate(Math.Log10(Math.Abs(Math.Truncate(valueP))))+1;
-                        if (prepl > 6) prepl = 6;
-                        else if (prepl < 1) prepl = 1;
-                        l = 6 - prepl;
+                        integerDigits = Math.Truncate(Math.Log10(Math.Abs(Math.Truncate(valueP))))+1;
+                        if (integerDigits > 6) integerDigits = 6;
+                        else if (integerDigits < 1) integerDigits = 1;
+                        decimals = 6 - integerDigits;
 
 
-                        tbValue.Text = string.Format("{0:F" + l.ToString() + "} " + ValuePFormatStringUnit, valueP);
+                        tbValue.Text = string.Format("{0:F" + decimals.ToString() + "} " + ValuePFormatStringUnit, valueP);
 
                     }
                     else
@@ -312,15 +312,15 @@ namespace Oblador.MViewer
 
                 if (isReference)
                 {
-                    double l;
-                    double prepl;
-                    prepl = Math.Truncate(Math.Log10(Math.Abs(Math.Truncate(valueP)))) + 1;
-                    if (prepl > 6) prepl = 6;
-                    else if (prepl < 1) prepl = 1;
-                    l = 6 - prepl;
+                    double decimals;
+                    double integerDigits;
+                    integerDigits = Math.Truncate(Math.Log10(Math.Abs(Math.Truncate(valueP)))) + 1;
+                    if (integerDigits > 6) integerDigits = 6;
+                    else if (integerDigits < 1) integerDigits = 1;
+                    decimals = 6 - integerDigits;
 
 
-                    tvalP = string.Format("{0:F" + l.ToString() + "} " + ValuePFormatStringUnit, valueP);
+                    tvalP = string.Format("{0:F" + decimals.ToString() + "} " + ValuePFormatStringUnit, valueP);
                     
                 }
                 else
@@ -949,29 +949,29 @@ namespace Oblador.MViewer
             RangeTUp = rangeTUp;
             double rtmax;
             rtmax = Math.Abs(RangeTUp) > Math.Abs(RangeTDown) ? RangeTUp : RangeTDown;
-            int maxdots;
-            int maxdotsT;
-            // maxdots is the number of integer digits of RangeUp, and the decimals shown are
+            int integerDigits;
+            int integerDigitsT;
+            // integerDigits counts the digits of the integer part of RangeUp, and the decimals shown are
             // ResolutionP minus that. Example: RangeUp 250 with ResolutionP 5 gives 3 digits and
             // F2; RangeUp 0.5 gives 0 digits and F5. A RangeUp with more digits than ResolutionP
             // falls back to F0.
-            maxdots = RangeUp > 0.9 ? (int)(Math.Log10(RangeUp))+1 : (int)(Math.Log10(RangeUp));
-            maxdotsT = rtmax > 0.9 ? (int)(Math.Log10(rtmax))+1 : (int)(Math.Log10(rtmax));
+            integerDigits = RangeUp > 0.9 ? (int)(Math.Log10(RangeUp))+1 : (int)(Math.Log10(RangeUp));
+            integerDigitsT = rtmax > 0.9 ? (int)(Math.Log10(rtmax))+1 : (int)(Math.Log10(rtmax));
 
-            if (maxdots > ResolutionP)
+            if (integerDigits > ResolutionP)
             {
                 ValuePFormatString = "F0";
             }
             else
             {
-                if (maxdots > ResolutionP) maxdots = ResolutionP;
-                else if (maxdots < 0) maxdots = 0;
-                ValuePFormatString = "F" + (ResolutionP - maxdots).ToString();
+                if (integerDigits > ResolutionP) integerDigits = ResolutionP;
+                else if (integerDigits < 0) integerDigits = 0;
+                ValuePFormatString = "F" + (ResolutionP - integerDigits).ToString();
             }
             // Wrapped into a composite format string with the unit after a space, for
             // string.Format in SetValueP and SetValuePT.
             ValuePFormatString = "{0:" + ValuePFormatString + "} " + unit;
-            ValuePFormatStringArray = new List<int>() { ResolutionP, maxdots };
+            ValuePFormatStringArray = new List<int>() { ResolutionP, integerDigits };
             ValuePFormatStringUnit = unit;
         }
 
