@@ -290,10 +290,14 @@ namespace Oblador.MViewer
       if (props.ShowDialog(form) == DialogResult.OK && sens.OutputUnit != PrevUnit)
       {
 
-        // Held so the reader thread's callbacks cannot add points while the axis and stored values
-        // are converted.
+        // The window adds readings on its own thread, in the order the reader's callbacks queue
+        // them. The rescale is queued behind those already handed over, which the unit write in
+        // SensorProperties waited for, so they are converted with the history; later ones, read in
+        // the new unit, are not.
         lock (sensors)
         {
+          sens.Form.BeginInvoke((MethodInvoker)(() =>
+          {
           sens.Form.SetSensorParams(
           (float)(UnitConverter.Convert(sens.Range.Unit, sens.OutputUnit, sens.Range.Down, sens.Range)),
           (float)(UnitConverter.Convert(sens.Range.Unit, sens.OutputUnit, sens.Range.Up, sens.Range)),
@@ -303,6 +307,7 @@ namespace Oblador.MViewer
           // Already plotted points are multiplied by the factor between the old and new unit so
           // the history matches the new axis.
           sens.Form.CorrectY(UnitConverter.GetConvertK(PrevUnit, sens.OutputUnit));
+          }));
         }
       }
       props.Dispose();

@@ -93,6 +93,9 @@ namespace Oblador.MViewer
           sens[0].IsFirst = true;
         foreach (Sensor s in sens)
           if (s.LastReadTime + s.Interval < DateTime.Now)
+          // Held from the read until the reading is handed on; SensorProperties takes it to write a
+          // new unit, so no reading taken in the old unit reaches the window after the rescale.
+          lock (s)
           {
             bool success = false;
             try

@@ -216,7 +216,9 @@ namespace Oblador.MViewer
                 Cursor = Cursors.WaitCursor;
                 try
                 {
-                    reader.WriteAndCheck(Sensor, names.ToArray());
+                    // Waits for a reading of this sensor in progress to be handed on (see Reader).
+                    lock (Sensor)
+                        reader.WriteAndCheck(Sensor, names.ToArray());
                 }
                 catch (Exception ex)
                 {

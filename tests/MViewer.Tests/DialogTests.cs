@@ -30,16 +30,17 @@ namespace Oblador.MViewer.Tests
         }
 
         /// <summary>
-        /// Sensor Settings of window: waits for the values read, then sets the output unit and
-        /// presses OK.
+        /// Sensor Settings of window: waits for the values read, then sets the output unit, runs
+        /// beforeOK if given and presses OK.
         /// </summary>
-        static void SetUnit(VisualForm window, PressureUnit unit)
+        static void SetUnit(VisualForm window, PressureUnit unit, Action<SensorProperties> beforeOK = null)
         {
             Driver.WhenOpen<SensorProperties>(() => Driver.Click(window, "tsmiSensorConfig"), props =>
             {
                 ComboBox box = Driver.Get<ComboBox>(props, "cbUnit");
                 Driver.WaitFor(() => box.SelectedIndex == (int)PressureUnit.kPa);
                 box.SelectedIndex = (int)unit;
+                beforeOK?.Invoke(props);
                 Driver.Click(props, "btOK");
             });
         }
@@ -107,14 +108,26 @@ namespace Oblador.MViewer.Tests
         [Fact]
         public void SensorSettingsWriteTheUnit_TheWindowsGraphAndExportAreRescaled()
         {
+            // With temperature shown, a poll reads the pressure and, 100 ms later, the temperature
+            // before it hands both to the window.
+            Properties.Settings.Default.TMode = 2;
             Driver.RunPresenter(search => Search(search, "2"), windows =>
             {
-                IPointList points = Driver.Get<ZedGraphControl>(windows[0], "GraphControl").GraphPane.CurveList[0].Points;
+                PointPairList points = (PointPairList)Driver.Get<ZedGraphControl>(windows[0], "GraphControl").GraphPane.CurveList[0].Points;
                 DataTable export = Driver.Get<DataTable>(windows[0], "readingsTable");
                 Driver.WaitFor(() => points.Count > 0 && export.Rows.Count > 0);
                 double before = points[0].Y;
                 float exported = (float)export.Rows[0]["Давление"];
-                SetUnit(windows[0], PressureUnit.Bar);
+                int count = points.Count;
+                // OK is pressed between the two reads of a poll, while a reading in kPa is on its way.
+                SetUnit(windows[0], PressureUnit.Bar, props =>
+                {
+                    DateTime polled = props.Sensor.LastReadTime;
+                    Driver.WaitFor(() => props.Sensor.LastReadTime != polled);
+                    System.Threading.Thread.Sleep(150);
+                });
+                Driver.WaitFor(() => points.Count > count && points.All(p => p.Y < 10));
+                Assert.All(export.Rows.Cast<DataRow>(), row => Assert.True((float)row["Давление"] < 10));
                 Assert.Equal(before * 0.01, points[0].Y, 9);
                 Assert.Equal(exported * 0.01, (float)export.Rows[0]["Давление"], 5);
             });
